@@ -1,26 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LevelObjectFaction
-{
-    Human,
-    Zombie
-}
-
-public enum LevelObjectType
-{
-    Knight,
-    Player,
-    Peasant,
-    Tower,
-    NoSoulOrb,
-    YesSoulOrb,
-    Zombie,
-    Skeleton,
-    Wall,
-    SpiritCage
-}
-
 /// <summary>
 /// Subclasses must call Init before any trigger callback arrives, because ContactObjects is created
 /// there.
