@@ -1,0 +1,2 @@
+// Starts the game and runs it from the commands typed on standard input.
+new Game().Run(System.Console.In);
