@@ -50,6 +50,7 @@ public class GameController : MonoBehaviour
         // A time scale of 0 freezes physics and WaitForSeconds coroutines; Update still runs.
         Time.timeScale = 0;
         SetView(PausePanel);
+        EventManager.TriggerGamePaused();
     }
 
 
@@ -85,6 +86,7 @@ public class GameController : MonoBehaviour
     {
         Time.timeScale = 1;
         SetView(GamePanel);
+        EventManager.TriggerGameResumed();
     }
 
     public void QuitGame()
