@@ -123,7 +123,7 @@ internal class Game
         Orb.curveFactor = 5;
         Orb.timeFactor = 0.1f;
         Orb.Background = Sky.gameObject;
-        Clouds = new[] { MakeCloud("Cloud1", 5, 5), MakeCloud("Cloud2", -12, 6) };
+        Clouds = new[] { MakeCloud("Cloud1", 5, 5), MakeCloud("Cloud2", -20, 6) };
 
         Music = Make("MusicPlayer", Level.transform).AddComponent<MusicPlayer>();
         Music.dayIntro = Sound("DayIntro", Music.transform, 4);
