@@ -50,7 +50,7 @@ namespace UnityEngine
             (integers ??= new Dictionary<string, int>())[name] = value;
         }
 
-        public int GetInteger(string name)
+        internal int GetInteger(string name)
         {
             return integers != null && integers.TryGetValue(name, out int value) ? value : 0;
         }
@@ -58,7 +58,7 @@ namespace UnityEngine
         /// <summary>
         /// A trigger reads as set once SetTrigger ran; with no state machine here nothing consumes it.
         /// </summary>
-        public bool GetBool(string name)
+        internal bool GetBool(string name)
         {
             return triggers != null && triggers.Contains(name);
         }
