@@ -32,7 +32,6 @@ internal class Game
     public readonly AudioSource[] BattleCries;
     public readonly GameObject Knight;
     public readonly FighterZombie Zombie;
-    public readonly GravestoneController Gravestone;
 
     public bool Running { get; private set; } = true;
 
@@ -83,14 +82,14 @@ internal class Game
             Sound("Moan", Zombie.randomSoundPlayer.transform, 3),
         };
 
-        Gravestone = Body("Gravestone", prefabs.transform, 0, 1, 1, StructureController.STRUCTURE_LAYER).AddComponent<GravestoneController>();
-        Gravestone.Halo = Halo("GraveHalo", Gravestone.transform);
+        GravestoneController gravestone = Body("Gravestone", prefabs.transform, 0, 1, 1, StructureController.STRUCTURE_LAYER).AddComponent<GravestoneController>();
+        gravestone.Halo = Halo("GraveHalo", gravestone.transform);
 
         // The level holds the play; it is shown with the game panel.
         Level = Make("Level").AddComponent<LevelController>();
         Level.gameObject.SetActive(false);
         Controller.CurrentLevel = Level;
-        Level.graveStoneSource = new[] { Gravestone.transform };
+        Level.graveStoneSource = new[] { gravestone.transform };
         Level.fighterZombieSource = Zombie.transform;
 
         GameObject player = Body("Necromancer", Level.transform, 0, 1, 2, PlayerLayer);

@@ -46,8 +46,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Vector2
