@@ -121,11 +121,7 @@ namespace UnityEngine
             Type type = script.GetType();
             if (!messages.TryGetValue((type, message), out MethodInfo method))
             {
-                for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
-                }
+                method = FindMethod(type, message, args.Length);
                 messages[(type, message)] = method;
             }
             try
@@ -136,6 +132,17 @@ namespace UnityEngine
             {
                 Debug.Log("Exception: " + e.InnerException);
             }
+        }
+
+        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+        {
+            MethodInfo method = null;
+            for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount);
+            }
+            return method;
         }
 
         private static void Triggers()

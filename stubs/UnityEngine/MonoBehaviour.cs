@@ -18,14 +18,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            for (System.Type type = GetType(); type != null; type = type.BaseType)
-            {
-                MethodInfo method = type.GetMethod(methodName,
-                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (method != null)
-                    return StartCoroutine((IEnumerator)method.Invoke(this, null));
-            }
-            return null;
+            MethodInfo method = Engine.FindMethod(GetType(), methodName, 0);
+            return method == null ? null : StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
     }
 
