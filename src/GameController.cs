@@ -33,8 +33,8 @@ public class GameController : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Escape toggles pause, and pressing it again resumes.
-            if (!PausePanel.activeInHierarchy)
+            // Escape toggles pause in play, and pressing it again resumes.
+            if (GamePanel.activeInHierarchy)
             {
                 PauseGame();
             }

@@ -21,6 +21,8 @@ public class JobTests
         Assert.False(game.Controller.TitleMusic.isPlaying);
 
         game.Press(Game.BackKey);
+        game.Press(KeyCode.Escape);
+        game.Press(KeyCode.Escape);
         Assert.True(game.Controller.StartPanel.activeInHierarchy);
         Assert.True(game.Controller.TitleMusic.isPlaying);
         Assert.False(game.Level.gameObject.activeInHierarchy);
