@@ -219,8 +219,8 @@ public class FighterZombie : MobBase
     void WanderAction()
     {
         float extent = transform.position.x + facing * Speed * Time.deltaTime;
-        // Turns when the next step would pass +maxRange or once |x| reaches wanderDistance.
-        if (extent > maxRange || Math.Abs(transform.position.x) >= wanderDistance)
+        // Turns when the next step would pass +maxRange or once it is wanderDistance from spawnPosition.
+        if (extent > maxRange || Math.Abs(transform.position.x - spawnPosition) >= wanderDistance)
         {
             facing = facing * -1;
         }

@@ -225,6 +225,21 @@ public class JobTests
     }
 
     [Fact]
+    public void AFighterZombieThatKillsItsTargetFarFromZeroWandersOnFromThere()
+    {
+        Game game = Play.Started(0);
+        game.Zombie.Speed = 6;
+        EventManager.TriggerSpawnFighterZombie();
+        FighterZombie zombie = game.InLevel<FighterZombie>()[0];
+        EnemyBehavior knight = game.SpawnKnight(10);
+        Assert.True(game.Until(() => knight == null, 4));
+        float x = zombie.transform.position.x;
+        Assert.True(x > 5);
+        game.Wait(1);
+        Assert.True(System.Math.Abs(zombie.transform.position.x - x) > 1);
+    }
+
+    [Fact]
     public void FighterZombiesAskForSoundsAndNoMoreThanTheCapPlayAtOnce()
     {
         Game game = Play.Started(0);
