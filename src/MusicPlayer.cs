@@ -36,6 +36,8 @@ public class MusicPlayer : MonoBehaviour
 
     private void PlayNightMusic()
     {
+        StopAllCoroutines();
+        dayIntro.Stop();
         dayLoop.Stop();
         nightLoop.Play();
     }
@@ -53,6 +55,8 @@ public class MusicPlayer : MonoBehaviour
         // The day loop starts only once the intro clip's full length has elapsed.
         yield return new WaitForSeconds(dayIntroDuration);
 
+        // The fallback below may have started the night loop between the intro's end and this.
+        nightLoop.Stop();
         dayLoop.Play();
     }
 

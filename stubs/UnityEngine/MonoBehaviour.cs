@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: scripts, their coroutines and the wait they can yield.
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -20,6 +21,12 @@ namespace UnityEngine
         {
             MethodInfo method = Engine.FindMethod(GetType(), methodName, 0);
             return method == null ? null : StartCoroutine((IEnumerator)method.Invoke(this, null));
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine coroutine in Engine.coroutines.Where(c => c.owner == this))
+                coroutine.finished = true;
         }
     }
 
