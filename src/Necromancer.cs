@@ -220,7 +220,7 @@ public class Necromancer : MobBase
             yield return new WaitForSeconds(.1f);
 
             // Back to normal
-            necroSpriteRenderer.material.color = new Color(255, 255, 255, 255);
+            necroSpriteRenderer.material.color = originalNecroColor;
             yield return new WaitForSeconds(.1f);
         }
 
