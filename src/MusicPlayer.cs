@@ -65,7 +65,7 @@ public class MusicPlayer : MonoBehaviour
         // Fallback: if every track is silent, night music resumes.
         if (!dayIntro.isPlaying && !dayLoop.isPlaying && !nightLoop.isPlaying)
         {
-            (nightLoop).Play(); 
+            nightLoop.Play(); 
         }
 
 

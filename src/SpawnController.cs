@@ -57,7 +57,7 @@ public class SpawnController : MonoBehaviour
         for (int i = 0; i < 4; i++)
         {
             GameObject childObject = Instantiate(Enemy, spawnParent.transform.position,
-                spawnParent.transform.rotation) as GameObject;
+                spawnParent.transform.rotation);
             // Spawned enemies are parented under this controller.
             childObject.transform.parent = this.gameObject.transform;
             yield return new WaitForSeconds(spawnDelayInSeconds);
