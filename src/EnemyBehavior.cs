@@ -216,27 +216,27 @@ public class EnemyBehavior : MobBase
         //Get the fleespawn location
         GameObject[] fleeSpawners = GameObject.FindGameObjectsWithTag("Spawn");
         // With no "Spawn"-tagged objects this is null, and FleeAction then throws.
-        fleeSpawner = GetClosestObjectType(fleeSpawners);
+        fleeSpawner = GetClosestObject(fleeSpawners);
 
 
     }
 
-    Transform GetClosestObjectType(GameObject[] objectType)
+    Transform GetClosestObject(GameObject[] objects)
     {
 
         Transform closestObject = null;
         float distance = Mathf.Infinity;
         Vector3 position = transform.position;
-        foreach (GameObject temp in objectType)
+        foreach (GameObject candidate in objects)
         {
-            Vector3 difference = temp.transform.position - position;
+            Vector3 difference = candidate.transform.position - position;
             // Squared distances keep the same order and skip the square root.
             float currentDistance = difference.sqrMagnitude;
 
             if (currentDistance < distance)
             {
                 distance = currentDistance;
-                closestObject = temp.transform;
+                closestObject = candidate.transform;
             }
         }
         return closestObject;
